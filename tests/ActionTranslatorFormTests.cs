@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace AtnActionTranslator_Windows.Tests
+{
+    public class ActionTranslatorFormTests : IDisposable
+    {
+        readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        string Write(string name, byte[] data)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllBytes(path, data);
+            return path;
+        }
+
+        [Fact]
+        public void TranslatesFromTheWindow()
+        {
+            string source = Write("in.atn", Atn.Be("single post"));
+            string rules = Write("rules.rul", System.Text.Encoding.UTF8.GetBytes("true;single post;pro h;\nfalse;pro h;off;\n"));
+            string target = Path.Combine(dir, "out.atn");
+            using (ActionTranslatorForm form = new ActionTranslatorForm())
+            {
+                form.Show();
+                form.Controls["atnTextBox"].Text = source;
+                form.Controls["ruleTextBox"].Text = rules;
+                form.Controls["atncopyTextBox"].Text = target;
+
+                ((Button)form.Controls["startTranslateButton"]).PerformClick();
+
+                Assert.Equal(Atn.Be("pro h"), File.ReadAllBytes(target));
+                Assert.Contains("Done!", form.Controls["consoleTextBox"].Text);
+            }
+        }
+
+        [Fact]
+        public void TranslatesFromTheCommandLineWithEachPairInTurn()
+        {
+            string source = Write("in.atn", Atn.Be("single post"));
+            string target = Path.Combine(dir, "out.atn");
+            StringWriter console = new StringWriter();
+            TextWriter stdout = Console.Out;
+            Console.SetOut(console);
+            try
+            {
+                Run(source, target, "single post", "pro h", "pro", "con");
+                Run(source, target, "single post");
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
+
+            Assert.Equal(Atn.Be("con h"), File.ReadAllBytes(target));
+            Assert.Contains("TranslateAtn [--lenient-le] inputFile outputFile", console.ToString());
+        }
+
+        static void Run(params string[] args)
+        {
+            typeof(ActionTranslatorForm).Assembly.EntryPoint.Invoke(null, new object[] { args });
+        }
+    }
+}
