@@ -127,17 +127,17 @@ namespace AtnActionTranslator_Windows
                     Console.WriteLine("Match found at index " + index + " of output file, but unable to find the ending null.");
                     continue;
                 }
-                bool bigEndianMatch = matchedBigEndian;
+                bool bigEndianMatch = !matchedBigEndian;
                 // Bit 1 marks the big-endian candidate as resolved and bit 2 the little-endian
                 // one; a candidate with no terminator counts as resolved from the start, and the
                 // backward scan stops at 3.
                 int beFound = ((matchEndBE < 0) ? 1 : 0) | ((matchEndLE < 0) ? 2 : 0);
                 int lengthMarkerBE = -1;
                 int lengthMarkerLE = -1;
-                // Walks backward one byte at a time and flips the assumed byte order on every
-                // step, so each candidate is tested only at every other offset, matching the
-                // one-byte offset between the two starts.
-                for (int posBack = index - txtuMarker.Length; posBack >= 0 && beFound != 3; posBack--, bigEndianMatch = !bigEndianMatch)
+                // Walks backward one byte at a time from the count field of the later candidate
+                // (at index + 1) and flips the assumed byte order on every step, so each candidate
+                // is tested only at every other offset, from four bytes before its own start.
+                for (int posBack = index + 1 - txtuMarker.Length; posBack >= 0 && beFound != 3; posBack--, bigEndianMatch = !bigEndianMatch)
                 {
                     int stringEnd = bigEndianMatch ? matchEndBE : matchEndLE;
                     if (stringEnd >= 0)

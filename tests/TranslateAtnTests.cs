@@ -31,6 +31,16 @@ namespace AtnActionTranslator_Windows.Tests
             Assert.Equal(File(Atn.Le("pro pro h")), result);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LittleEndianStringThatStartsWithTheSearchTextIsReplaced(bool lenient)
+        {
+            byte[] result = TranslateAtn.process(File(Atn.Le("single post")), "single post", "pro h", lenient);
+
+            Assert.Equal(File(Atn.Le("pro h")), result);
+        }
+
         [Fact]
         public void StrictModeRefusesABlockWithAWrongByteCountThatLenientModeReplaces()
         {
