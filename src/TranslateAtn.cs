@@ -210,9 +210,7 @@ namespace AtnActionTranslator_Windows
                 if (lengthMarkerBE < 0 && lengthMarkerLE < 0)
                 {
                     Console.WriteLine("Unable to find the start of the string for a match at offset " + index + " in output file.");
-                    // This stops the whole pass for this search string, so later matches in the
-                    // buffer stay unreplaced.
-                    break;
+                    continue;
                 }
                 // When both byte orders were confirmed, the little-endian one is used.
                 bool beFoundBE = lengthMarkerLE < 0;

@@ -44,10 +44,10 @@ namespace AtnActionTranslator_Windows.Tests
         [Fact]
         public void StrictModeRefusesABlockWithAWrongByteCountThatLenientModeReplaces()
         {
-            byte[] input = File(Atn.Le("pro single post", 2));
+            byte[] input = File(Atn.Le("pro single post", 2), Atn.Be("single post"));
 
-            Assert.Equal(input, TranslateAtn.process(input, "single post", "pro h", false));
-            Assert.Equal(File(Atn.Le("pro pro h", 2)), TranslateAtn.process(input, "single post", "pro h", true));
+            Assert.Equal(File(Atn.Le("pro single post", 2), Atn.Be("pro h")), TranslateAtn.process(input, "single post", "pro h", false));
+            Assert.Equal(File(Atn.Le("pro pro h", 2), Atn.Be("pro h")), TranslateAtn.process(input, "single post", "pro h", true));
         }
 
         [Fact]
