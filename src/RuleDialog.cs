@@ -65,8 +65,9 @@ namespace AtnActionTranslator_Windows
         {
             using (SolidBrush b = new SolidBrush     (this.dataGridView1.RowHeadersDefaultCellStyle.ForeColor))
             {
+                // Mono leaves the inherited row style without a font, so the grid's own is used.
                 e.Graphics.DrawString((e.RowIndex + 1).ToString(),
-                    e.InheritedRowStyle.Font, b, e.RowBounds.Location.X + 12, e.RowBounds.Location.Y + 4);
+                    e.InheritedRowStyle.Font ?? this.dataGridView1.Font, b, e.RowBounds.Location.X + 12, e.RowBounds.Location.Y + 4);
             }
         }
 

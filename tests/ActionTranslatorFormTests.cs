@@ -5,27 +5,13 @@ using Xunit;
 
 namespace AtnActionTranslator_Windows.Tests
 {
-    public class ActionTranslatorFormTests : IDisposable
+    public class ActionTranslatorFormTests : TempFiles
     {
-        readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
-        public void Dispose()
-        {
-            Directory.Delete(dir, true);
-        }
-
-        string Write(string name, byte[] data)
-        {
-            string path = Path.Combine(dir, name);
-            File.WriteAllBytes(path, data);
-            return path;
-        }
-
         [Fact]
         public void TranslatesFromTheWindow()
         {
             string source = Write("in.atn", Atn.Be("single post"));
-            string rules = Write("rules.rul", System.Text.Encoding.UTF8.GetBytes("true;single post;pro h;\nfalse;pro h;off;\n"));
+            string rules = Write("rules.rul", "true;single post;pro h;\nfalse;pro h;off;\n");
             string target = Path.Combine(dir, "out.atn");
             using (ActionTranslatorForm form = new ActionTranslatorForm())
             {
@@ -34,7 +20,7 @@ namespace AtnActionTranslator_Windows.Tests
                 form.Controls["ruleTextBox"].Text = rules;
                 form.Controls["atncopyTextBox"].Text = target;
 
-                ((Button)form.Controls["startTranslateButton"]).PerformClick();
+                Click(form, "startTranslateButton");
 
                 Assert.Equal(Atn.Be("pro h"), File.ReadAllBytes(target));
                 Assert.Contains("Done!", form.Controls["consoleTextBox"].Text);
