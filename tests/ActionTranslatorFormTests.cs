@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Windows.Forms;
 using Xunit;
 
 namespace AtnActionTranslator_Windows.Tests

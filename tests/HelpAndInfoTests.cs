@@ -1,6 +1,4 @@
 using System.IO;
-using System.Linq;
-using System.Windows.Forms;
 using Xunit;
 
 namespace AtnActionTranslator_Windows.Tests
@@ -13,8 +11,7 @@ namespace AtnActionTranslator_Windows.Tests
             using (ActionTranslatorForm form = new ActionTranslatorForm())
             {
                 form.Show();
-                Click(form, "infoButton");
-                InfoForm info = Application.OpenForms.OfType<InfoForm>().Last();
+                InfoForm info = Open<InfoForm>(form, "infoButton");
 
                 Assert.Contains("Version " + typeof(InfoForm).Assembly.GetName().Version, info.Controls["infoLabel"].Text);
                 Click(info, "closeButton");
@@ -28,8 +25,7 @@ namespace AtnActionTranslator_Windows.Tests
             using (ActionTranslatorForm form = new ActionTranslatorForm())
             {
                 form.Show();
-                Click(form, "helpButton");
-                HelpForm help = Application.OpenForms.OfType<HelpForm>().Last();
+                HelpForm help = Open<HelpForm>(form, "helpButton");
 
                 // Mono's browser has no engine here and reads no address back, so the page that
                 // HelpForm.init points it at is looked up the same way.

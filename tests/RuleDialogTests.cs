@@ -10,8 +10,7 @@ namespace AtnActionTranslator_Windows.Tests
         static RuleDialog OpenEditor(ActionTranslatorForm form, string rules)
         {
             form.Controls["ruleTextBox"].Text = rules;
-            Click(form, "editRuleButton");
-            return Application.OpenForms.OfType<RuleDialog>().Last();
+            return Open<RuleDialog>(form, "editRuleButton");
         }
 
         static string[] Rows(RuleDialog dialog)

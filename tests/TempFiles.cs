@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace AtnActionTranslator_Windows.Tests
 {
-    /// <summary>A folder of its own for each test, and a click on a form's button.</summary>
+    /// <summary>A folder of its own for each test, a click on a form's button, and the window
+    /// that such a click opens.</summary>
     public abstract class TempFiles : IDisposable
     {
         protected readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
@@ -29,6 +31,12 @@ namespace AtnActionTranslator_Windows.Tests
         protected static void Click(Control form, string button)
         {
             ((Button)form.Controls[button]).PerformClick();
+        }
+
+        protected static T Open<T>(Control form, string button) where T : Form
+        {
+            Click(form, button);
+            return Application.OpenForms.OfType<T>().Last();
         }
     }
 }
