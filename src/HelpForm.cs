@@ -19,12 +19,10 @@ namespace AtnActionTranslator_Windows
         public void init()
         {
             System.Resources.ResourceManager resmgr = new System.Resources.ResourceManager("AtnActionTranslator_Windows.strings", typeof(ActionTranslatorForm).Assembly);
-            string path = System.IO.Directory.GetCurrentDirectory();
+            string path = Application.StartupPath;
             string filename = resmgr.GetString("HELP_FILE");
-            // The help page is looked up under "help" in the current working directory, not the
-            // program's own folder, so launching from elsewhere can point at a missing page. The
-            // file name comes from the localized resources, so each language can have its own
-            // page.
+            // The help page is looked up under "help" in the program's own folder. The file name
+            // comes from the localized resources, so each language can have its own page.
             webBrowser1.Url = new Uri(String.Format("file:///{0}/help/"+filename, path));
         }
 

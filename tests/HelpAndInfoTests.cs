@@ -28,9 +28,9 @@ namespace AtnActionTranslator_Windows.Tests
                 HelpForm help = Open<HelpForm>(form, "helpButton");
 
                 // Mono's browser has no engine here and reads no address back, so the page that
-                // HelpForm.init points it at is looked up the same way.
+                // HelpForm.init points it at is looked up beside the program.
                 Assert.True(help.Visible);
-                Assert.True(File.Exists(Path.Combine(Directory.GetCurrentDirectory(), "help", strings.HELP_FILE)));
+                Assert.True(File.Exists(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "help", strings.HELP_FILE)));
                 help.Close();
             }
         }
