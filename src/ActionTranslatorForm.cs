@@ -244,9 +244,13 @@ namespace AtnActionTranslator_Windows
         {
 
             String txt = consoleTextBox.Text;
-            // Clipboard.SetText throws on an empty string, so copying an empty console fails.
+            // Clipboard.SetText throws on an empty string, so an empty console only clears the
+            // clipboard.
             System.Windows.Forms.Clipboard.Clear();
-            System.Windows.Forms.Clipboard.SetText(txt);
+            if (txt.Length > 0)
+            {
+                System.Windows.Forms.Clipboard.SetText(txt);
+            }
         }
 
 
@@ -298,7 +302,7 @@ namespace AtnActionTranslator_Windows
             if(sourcePathname == copyPathname)
             {
                 // bak-up the original file
-                System.IO.File.Copy(sourcePathname, sourcePathname + ".bak");
+                System.IO.File.Copy(sourcePathname, sourcePathname + ".bak", true);
             }
             list.Add(sourcePathname);
             list.Add(copyPathname);
@@ -369,6 +373,7 @@ namespace AtnActionTranslator_Windows
 				{
 					Console.WriteLine("The rule file could not be processed:");
 					Console.WriteLine(e.Message);
+					printout(e.Message);
 				}
                 
             }
@@ -383,7 +388,7 @@ namespace AtnActionTranslator_Windows
 
         public void printout(String text)
         {
-            consoleTextBox.AppendText(text + "\n");
+            consoleTextBox.AppendText(text + System.Environment.NewLine);
         }
 
         /// <summary>

@@ -440,13 +440,16 @@ namespace AtnActionTranslator_Windows
                 Console.WriteLine("Writing output file (" + buffer.Length + " bytes)");
                 atf.printout(resmgr.GetString("WRITING_OUTPUT_FILE") + " (" + buffer.Length + " bytes)");
                 os.Write(buffer, 0, buffer.Length);
+                os.Flush();
             }
             catch (Exception t)
             {
-                // Errors are only logged to the console, and "Done" is still reported after a
-                // failure.
+                // Errors are logged to the console and shown in the window, and no "Done" follows
+                // a failure.
                 Console.WriteLine(t.ToString());
                 Console.Write(t.StackTrace);
+                atf.printout(t.Message);
+                return;
             }
             finally
             {
