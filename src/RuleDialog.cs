@@ -41,8 +41,8 @@ namespace AtnActionTranslator_Windows
         }
 
         /// <summary>
-        /// Requires atform to be set, since the current rule path is taken from the main form and
-        /// loaded right away.
+        /// The current rule path is taken from the main form, when there is one, and loaded right
+        /// away.
         /// </summary>
         private void init()
         {
@@ -50,7 +50,7 @@ namespace AtnActionTranslator_Windows
             this.dataGridView1.RowPostPaint += new DataGridViewRowPostPaintEventHandler(dataGridView1_RowPostPaint);
 
             // show current rule and rulePath
-            this.RulPathname = this.atform.getRulFieldText();
+            this.RulPathname = this.atform?.getRulFieldText();
             this.rulePathTextBox.Text = this.RulPathname;
             this.loadRuleFile(RulPathname);
             this.rulePictureBox.Image = Resources.rule_loaded;
@@ -107,7 +107,8 @@ namespace AtnActionTranslator_Windows
             {
                 int rowCount = this.dataGridView1.Rows.Count;
                 int index = this.dataGridView1.SelectedCells[0].OwningRow.Index;
-                if (index == 0)
+                // The grid's extra empty row is last and is not moved.
+                if (index == 0 || index == rowCount - 1)
                 {
                     return;
                 }
@@ -136,8 +137,8 @@ namespace AtnActionTranslator_Windows
                 int rowCount = this.dataGridView1.Rows.Count;
                 int index = this.dataGridView1.SelectedCells[0].OwningRow.Index;
                 // The last index is treated as the grid's extra empty row. With 4 rows, index 2 is
-                // the last real rule and stays put.
-                if (index == rowCount - 2)
+                // the last real rule and stays put, and so does the empty row at 3.
+                if (index >= rowCount - 2)
                 {
                     return;
                 }
@@ -190,12 +191,11 @@ namespace AtnActionTranslator_Windows
                             String line = sr.ReadLine();
                             bool b;
                             // Expected line layout is "flag;search;replace;". A line with fewer
-                            // than two semicolons makes arr[1] or arr[2] throw. That ends the
-                            // whole load in the catch below, keeping the rows added so far.
+                            // than two semicolons is skipped, as the main form skips it.
                             String[] arr = line.Split(';');
                             // Lines with any empty field, including blank lines, are skipped. So a
                             // rule with an empty replacement cannot be loaded.
-                            if (!"".Equals(arr[0]) && !"".Equals(arr[1]) && !"".Equals(arr[2]))
+                            if (arr.Length >= 3 && !"".Equals(arr[0]) && !"".Equals(arr[1]) && !"".Equals(arr[2]))
                             {
                                 b = convertToBoolean(arr[0]);
                                 dataGridView1.Rows.Add(new Object[] { b, arr[1], arr[2] });
@@ -212,6 +212,7 @@ namespace AtnActionTranslator_Windows
                 {
                     Console.WriteLine("The file could not be read:");
                     Console.WriteLine(exc.Message);
+                    MessageBox.Show(exc.Message);
                 }
             }
         }
@@ -278,6 +279,7 @@ namespace AtnActionTranslator_Windows
                 {
                     Console.WriteLine("The file could not be written:");
                     Console.WriteLine(exc.Message);
+                    MessageBox.Show(exc.Message);
                 }
             }
         }
@@ -285,7 +287,7 @@ namespace AtnActionTranslator_Windows
         private void okButton_Click(object sender, EventArgs e)
         {
             // change rulepathname in mainform
-            this.atform.setRulPathAndTextfield(this.RulPathname);
+            this.atform?.setRulPathAndTextfield(this.RulPathname);
             // close window
             this.Close();
         }
@@ -309,7 +311,7 @@ namespace AtnActionTranslator_Windows
                         String line = sr.ReadLine();
                         bool b;
                         String[] arr = line.Split(';');
-                        if (!"".Equals(arr[0]) && !"".Equals(arr[1]) && !"".Equals(arr[2]))
+                        if (arr.Length >= 3 && !"".Equals(arr[0]) && !"".Equals(arr[1]) && !"".Equals(arr[2]))
                         {
                             b = convertToBoolean(arr[0]);
                             dataGridView1.Rows.Add(new Object[] { b, arr[1], arr[2] });
