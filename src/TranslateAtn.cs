@@ -22,14 +22,14 @@ namespace AtnActionTranslator_Windows
             {
                 throw new System.ArgumentException("Search string must not be empty");
             }
-            byte[] txtuMarker = StringHelperClass.GetBytes("txtu", Encoding.UTF8);
+            byte[] txtuMarker = Encoding.UTF8.GetBytes("txtu");
             if (txtuMarker.Length != 4)
             {
                 throw new System.Exception("Internal error: Byte-representation of txtu is not 4 bytes!");
             }
             int bufferLength = buffer.Length;
-            byte[] searchBytesBE = StringHelperClass.GetBytes(searchString, "UTF-16BE");
-            byte[] searchBytesLE = StringHelperClass.GetBytes(searchString, "UTF-16LE");
+            byte[] searchBytesBE = Encoding.BigEndianUnicode.GetBytes(searchString);
+            byte[] searchBytesLE = Encoding.Unicode.GetBytes(searchString);
             int searchLength = searchBytesBE.Length;
             if (searchLength != searchBytesLE.Length)
             {
@@ -39,8 +39,8 @@ namespace AtnActionTranslator_Windows
             {
                 throw new System.Exception("Internal error: UTF-16 encoding of the search string does not have an even number of bytes!");
             }
-            byte[] replacementBytesBE = StringHelperClass.GetBytes(replacementString, "UTF-16BE");
-            byte[] replacementBytesLE = StringHelperClass.GetBytes(replacementString, "UTF-16LE");
+            byte[] replacementBytesBE = Encoding.BigEndianUnicode.GetBytes(replacementString);
+            byte[] replacementBytesLE = Encoding.Unicode.GetBytes(replacementString);
             int replacementLength = replacementBytesBE.Length;
             if (replacementLength != replacementBytesLE.Length)
             {
