@@ -20,12 +20,12 @@ namespace AtnActionTranslator_Windows
         {
             if (searchString.Length == 0)
             {
-                throw new System.ArgumentException("Search string must not be empty");
+                throw new ArgumentException("Search string must not be empty");
             }
             byte[] txtuMarker = Encoding.UTF8.GetBytes("txtu");
             if (txtuMarker.Length != 4)
             {
-                throw new System.Exception("Internal error: Byte-representation of txtu is not 4 bytes!");
+                throw new Exception("Internal error: Byte-representation of txtu is not 4 bytes!");
             }
             int bufferLength = buffer.Length;
             byte[] searchBytesBE = Encoding.BigEndianUnicode.GetBytes(searchString);
@@ -33,22 +33,22 @@ namespace AtnActionTranslator_Windows
             int searchLength = searchBytesBE.Length;
             if (searchLength != searchBytesLE.Length)
             {
-                throw new System.Exception("Internal error: Big-endian and little-endian UTF-16 encodings of the search string are not the same length!");
+                throw new Exception("Internal error: Big-endian and little-endian UTF-16 encodings of the search string are not the same length!");
             }
             if ((searchLength & 1) != 0)
             {
-                throw new System.Exception("Internal error: UTF-16 encoding of the search string does not have an even number of bytes!");
+                throw new Exception("Internal error: UTF-16 encoding of the search string does not have an even number of bytes!");
             }
             byte[] replacementBytesBE = Encoding.BigEndianUnicode.GetBytes(replacementString);
             byte[] replacementBytesLE = Encoding.Unicode.GetBytes(replacementString);
             int replacementLength = replacementBytesBE.Length;
             if (replacementLength != replacementBytesLE.Length)
             {
-                throw new System.Exception("Internal error: Big-endian and little-endian UTF-16 encodings of the replacement string are not the same length!");
+                throw new Exception("Internal error: Big-endian and little-endian UTF-16 encodings of the replacement string are not the same length!");
             }
             if ((replacementLength & 1) != 0)
             {
-                throw new System.Exception("Internal error: UTF-16 encoding of the replacement string does not have an even number of bytes!");
+                throw new Exception("Internal error: UTF-16 encoding of the replacement string does not have an even number of bytes!");
             }
             buffer = (byte[])buffer.Clone();
             // The bound is exclusive, so a match ending exactly at the last byte is never tested;
@@ -131,13 +131,13 @@ namespace AtnActionTranslator_Windows
                 // Bit 1 marks the big-endian candidate as resolved and bit 2 the little-endian
                 // one; a candidate with no terminator counts as resolved from the start, and the
                 // backward scan stops at 3.
-                int beFound = ((matchEndBE < 0) ? 1 : 0) | ((matchEndLE < 0) ? 2 : 0);
+                int resolvedOrders = ((matchEndBE < 0) ? 1 : 0) | ((matchEndLE < 0) ? 2 : 0);
                 int lengthMarkerBE = -1;
                 int lengthMarkerLE = -1;
                 // Walks backward one byte at a time from the count field of the later candidate
                 // (at index + 1) and flips the assumed byte order on every step, so each candidate
                 // is tested only at every other offset, from four bytes before its own start.
-                for (int posBack = index + 1 - txtuMarker.Length; posBack >= 0 && beFound != 3; posBack--, bigEndianMatch = !bigEndianMatch)
+                for (int posBack = index + 1 - txtuMarker.Length; posBack >= 0 && resolvedOrders != 3; posBack--, bigEndianMatch = !bigEndianMatch)
                 {
                     int stringEnd = bigEndianMatch ? matchEndBE : matchEndLE;
                     if (stringEnd >= 0)
@@ -147,17 +147,17 @@ namespace AtnActionTranslator_Windows
                         // rather than scanned further.
                         if (buffer[posBack + txtuMarker.Length] == 0 && buffer[posBack + txtuMarker.Length + 1] == 0)
                         {
-                            beFound |= bigEndianMatch ? 1 : 2;
+                            resolvedOrders |= bigEndianMatch ? 1 : 2;
                             continue;
                         }
                         // The count field holds UTF-16 characters including the terminator: a
                         // string of "ab" plus null spans 6 bytes after the field, so len is 6 and
                         // the stored count must be 3.
                         int len = stringEnd - posBack - txtuMarker.Length;
-                        int countedStringBytes = len >> 1;
-                        if ((bigEndianMatch ? readBigEndian(buffer, posBack) : readLittleEndian(buffer, posBack)) == countedStringBytes)
+                        int countedChars = len >> 1;
+                        if ((bigEndianMatch ? readBigEndian(buffer, posBack) : readLittleEndian(buffer, posBack)) == countedChars)
                         {
-                            beFound |= bigEndianMatch ? 1 : 2;
+                            resolvedOrders |= bigEndianMatch ? 1 : 2;
                             if (bigEndianMatch)
                             {
                                 lengthMarkerBE = posBack;
@@ -213,16 +213,16 @@ namespace AtnActionTranslator_Windows
                     continue;
                 }
                 // When both byte orders were confirmed, the little-endian one is used.
-                bool beFoundBE = lengthMarkerLE < 0;
-                int matchStart = beFoundBE ? matchStartBE : matchStartLE;
-                int matchEnd = beFoundBE ? matchEndBE : matchEndLE;
-                int countPosition = beFoundBE ? lengthMarkerBE : lengthMarkerLE;
-                byte[] replacementString2 = beFoundBE ? replacementBytesBE : replacementBytesLE;
-                int charCountDelta = replacementLength - searchLength;
+                bool useBigEndian = lengthMarkerLE < 0;
+                int matchStart = useBigEndian ? matchStartBE : matchStartLE;
+                int matchEnd = useBigEndian ? matchEndBE : matchEndLE;
+                int countPosition = useBigEndian ? lengthMarkerBE : lengthMarkerLE;
+                byte[] replacementBytes = useBigEndian ? replacementBytesBE : replacementBytesLE;
+                int byteDelta = replacementLength - searchLength;
                 // Worked example: 6 string bytes with "ab" replaced by "xyz" gives delta 2, so the
                 // new count is (6 + 2) >> 1 = 4 characters.
-                int newStringLength = ((matchEnd - countPosition) - txtuMarker.Length + charCountDelta) >> 1;
-                if (beFoundBE)
+                int newStringLength = ((matchEnd - countPosition) - txtuMarker.Length + byteDelta) >> 1;
+                if (useBigEndian)
                 {
                     // The count is written before the bytes are moved; that is valid because the
                     // field lies before matchStart and does not shift.
@@ -234,25 +234,25 @@ namespace AtnActionTranslator_Windows
                 }
                 // The buffer grows by doubling, so repeated growth stays cheap; only bufferLength
                 // marks the real data and the spare tail is cut off at the end.
-                if ((bufferLength + charCountDelta) > buffer.Length)
+                if ((bufferLength + byteDelta) > buffer.Length)
                 {
                     int newLength = buffer.Length;
-                    for (; newLength < bufferLength + charCountDelta; newLength <<= 1)
+                    for (; newLength < bufferLength + byteDelta; newLength <<= 1)
                     {
                     }
                     byte[] newBuf = new byte[newLength];
                     Array.Copy(buffer, 0, newBuf, 0, matchStart);
                     if (replacementLength > 0)
                     {
-                        Array.Copy(replacementString2, 0, newBuf, matchStart, replacementLength);
+                        Array.Copy(replacementBytes, 0, newBuf, matchStart, replacementLength);
                     }
                     Array.Copy(buffer, matchStart + searchLength, newBuf, matchStart + replacementLength, bufferLength - matchStart - searchLength);
-                    bufferLength += charCountDelta;
+                    bufferLength += byteDelta;
                     buffer = newBuf;
                 }
                 else
                 {
-                    if (charCountDelta != 0)
+                    if (byteDelta != 0)
                     {
                         // Array.Copy handles overlapping source and destination within one array,
                         // so the tail can be shifted in place in either direction.
@@ -260,17 +260,17 @@ namespace AtnActionTranslator_Windows
                     }
                     if (replacementLength > 0)
                     {
-                        Array.Copy(replacementString2, 0, buffer, matchStart, replacementLength);
+                        Array.Copy(replacementBytes, 0, buffer, matchStart, replacementLength);
                     }
-                    bufferLength += charCountDelta;
+                    bufferLength += byteDelta;
                 }
-                if (!beFoundBE)
+                if (!useBigEndian)
                 {
                     // Both enclosing byte counts are adjusted by the byte delta, not the character
                     // delta, and lie before the match so their offsets are still valid after the
                     // shift.
-                    writeLittleEndian(readLittleEndian(buffer, countPosition - txtuMarker.Length) + charCountDelta, buffer, countPosition - txtuMarker.Length);
-                    writeBigEndian(readBigEndian(buffer, countPosition - 3 * txtuMarker.Length) + charCountDelta, buffer, countPosition - 3 * txtuMarker.Length);
+                    writeLittleEndian(readLittleEndian(buffer, countPosition - txtuMarker.Length) + byteDelta, buffer, countPosition - txtuMarker.Length);
+                    writeBigEndian(readBigEndian(buffer, countPosition - 3 * txtuMarker.Length) + byteDelta, buffer, countPosition - 3 * txtuMarker.Length);
                 }
                 // Skips past the inserted text so a replacement that contains the search string is
                 // not matched again; the loop's own increment supplies the last step.
@@ -294,7 +294,7 @@ namespace AtnActionTranslator_Windows
             {
                 // Reads four bytes most significant first; a top byte of 0x80 or more yields a
                 // negative int.
-                val = (val << 8) | ((int)b[offset++] & 0xFF);
+                val = (val << 8) | (b[offset++] & 0xFF);
             }
             return val;
         }
@@ -306,7 +306,7 @@ namespace AtnActionTranslator_Windows
             {
                 // Walks from the highest address down, so the byte at offset + 3 becomes the most
                 // significant.
-                val = (val << 8) | ((int)b[offset + i] & 0xFF);
+                val = (val << 8) | (b[offset + i] & 0xFF);
             }
             return val;
         }
@@ -401,25 +401,25 @@ namespace AtnActionTranslator_Windows
                 atf.printout(resmgr.GetString("SEARCH_NOT_MATCHED"));
                 return;
             }
-            Stream @is = null;
-            Stream os = null;
+            Stream input = null;
+            Stream output = null;
             try
             {
                 Console.WriteLine("Opening input file: " + inputFile);
                 atf.printout(resmgr.GetString("OPENING_INPUT_FILE") + " " + inputFile);
-                @is = new FileStream(inputFile, FileMode.Open, System.IO.FileAccess.Read);
-                System.IO.MemoryStream baos = new System.IO.MemoryStream();
+                input = new FileStream(inputFile, FileMode.Open, FileAccess.Read);
+                MemoryStream inputBytes = new MemoryStream();
                 byte[] b = new byte[4096];
                 int n;
-                while ((n = @is.Read(b, 0, b.Length)) > 0)
+                while ((n = input.Read(b, 0, b.Length)) > 0)
                 {
-                    baos.Write(b, 0, n);
+                    inputBytes.Write(b, 0, n);
                 }
                 // The input is closed and nulled right away, so the finally block does not dispose
                 // it a second time.
-                closeIt(@is);
-                @is = null;
-                byte[] buffer = baos.ToArray();
+                closeIt(input);
+                input = null;
+                byte[] buffer = inputBytes.ToArray();
                 Console.WriteLine("Read input file (" + buffer.Length + " bytes)");
                 atf.printout(resmgr.GetString("READ_INPUT_FILE") + " (" + buffer.Length + " bytes)");
                 while (argIndex < args.Length)
@@ -436,25 +436,25 @@ namespace AtnActionTranslator_Windows
                 atf.printout(resmgr.GetString("OPENING_OUTPUT_FILE") + " " + outputFile);
                 // The output is created only after every replacement has run, so an exception
                 // while processing leaves no partial output file.
-                os = new FileStream(outputFile, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                output = new FileStream(outputFile, FileMode.Create, FileAccess.Write);
                 Console.WriteLine("Writing output file (" + buffer.Length + " bytes)");
                 atf.printout(resmgr.GetString("WRITING_OUTPUT_FILE") + " (" + buffer.Length + " bytes)");
-                os.Write(buffer, 0, buffer.Length);
-                os.Flush();
+                output.Write(buffer, 0, buffer.Length);
+                output.Flush();
             }
-            catch (Exception t)
+            catch (Exception e)
             {
                 // Errors are logged to the console and shown in the window, and no "Done" follows
                 // a failure.
-                Console.WriteLine(t.ToString());
-                Console.Write(t.StackTrace);
-                atf.printout(t.Message);
+                Console.WriteLine(e.ToString());
+                Console.Write(e.StackTrace);
+                atf.printout(e.Message);
                 return;
             }
             finally
             {
-                closeIt(@is);
-                closeIt(os);
+                closeIt(input);
+                closeIt(output);
             }
             Console.WriteLine("Done");
             atf.printout(resmgr.GetString("DONE"));
