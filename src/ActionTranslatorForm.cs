@@ -42,7 +42,7 @@ namespace AtnActionTranslator_Windows
         public ActionTranslatorForm()
         {
             InitializeComponent();
-            myIntializeComponent();
+            myInitializeComponent();
 
         }
 		
@@ -50,7 +50,7 @@ namespace AtnActionTranslator_Windows
         /// Puts the images and start button back to their not-loaded state and wires up drag and
         /// drop.
         /// </summary>
-        public void myIntializeComponent()
+        public void myInitializeComponent()
         {
             // The source box starts with the target's not-loaded image; once a file is loaded it
             // switches to its own image.
@@ -223,7 +223,7 @@ namespace AtnActionTranslator_Windows
             atncopyTextBox.Text = "";
             // Calling this again adds each drag and text handler once more per reset. They only
             // set state, so the repeats do the same work again.
-            myIntializeComponent();
+            myInitializeComponent();
         }
 
 
@@ -246,10 +246,10 @@ namespace AtnActionTranslator_Windows
             String txt = consoleTextBox.Text;
             // Clipboard.SetText throws on an empty string, so an empty console only clears the
             // clipboard.
-            System.Windows.Forms.Clipboard.Clear();
+            Clipboard.Clear();
             if (txt.Length > 0)
             {
-                System.Windows.Forms.Clipboard.SetText(txt);
+                Clipboard.SetText(txt);
             }
         }
 
@@ -302,7 +302,7 @@ namespace AtnActionTranslator_Windows
             if(sourcePathname == copyPathname)
             {
                 // bak-up the original file
-                System.IO.File.Copy(sourcePathname, sourcePathname + ".bak", true);
+                File.Copy(sourcePathname, sourcePathname + ".bak", true);
             }
             list.Add(sourcePathname);
             list.Add(copyPathname);
@@ -323,10 +323,10 @@ namespace AtnActionTranslator_Windows
             }
             // Rules are added as flat pairs after the paths, e.g. {"--lenient-le", "a.atn",
             // "b.atn", "old", "new"} for one rule with the box checked.
-            list.AddRange((ICollection)rules);
+            list.AddRange(rules);
 
             // Now create the "args" array of parameters
-            args = (string[])(list.ToArray(typeof(string)));
+            args = (string[])list.ToArray(typeof(string));
 
             // clear any old output txt
             consoleTextBox.Clear();
