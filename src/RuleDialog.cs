@@ -17,7 +17,7 @@ namespace AtnActionTranslator_Windows
         /// Looks up dialog messages such as ROW_DEL from the strings resource in the main form's
         /// assembly.
         /// </summary>
-        private System.Resources.ResourceManager resmgr = new System.Resources.ResourceManager("AtnActionTranslator_Windows.strings", (typeof(ActionTranslatorForm)).Assembly);
+        private System.Resources.ResourceManager resmgr = new System.Resources.ResourceManager("AtnActionTranslator_Windows.strings", typeof(ActionTranslatorForm).Assembly);
         private String rulPathname;
         public String RulPathname
         {
@@ -63,7 +63,7 @@ namespace AtnActionTranslator_Windows
         private void dataGridView1_RowPostPaint(object sender,
             DataGridViewRowPostPaintEventArgs e)
         {
-            using (SolidBrush b = new SolidBrush     (this.dataGridView1.RowHeadersDefaultCellStyle.ForeColor))
+            using (SolidBrush b = new SolidBrush(this.dataGridView1.RowHeadersDefaultCellStyle.ForeColor))
             {
                 // Mono leaves the inherited row style without a font, so the grid's own is used.
                 e.Graphics.DrawString((e.RowIndex + 1).ToString(),
@@ -71,7 +71,7 @@ namespace AtnActionTranslator_Windows
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void insertRowButton_Click(object sender, EventArgs e)
         {
             // add rule statement to datagridview
             this.dataGridView1.Rows.Add();
@@ -189,7 +189,6 @@ namespace AtnActionTranslator_Windows
                         while (sr.Peek() >= 0)
                         {
                             String line = sr.ReadLine();
-                            bool b;
                             // Expected line layout is "flag;search;replace;". A line with fewer
                             // than two semicolons is skipped, as the main form skips it.
                             String[] arr = line.Split(';');
@@ -197,8 +196,7 @@ namespace AtnActionTranslator_Windows
                             // rule with an empty replacement cannot be loaded.
                             if (arr.Length >= 3 && !"".Equals(arr[0]) && !"".Equals(arr[1]) && !"".Equals(arr[2]))
                             {
-                                b = convertToBoolean(arr[0]);
-                                dataGridView1.Rows.Add(new Object[] { b, arr[1], arr[2] });
+                                dataGridView1.Rows.Add(new Object[] { convertToBoolean(arr[0]), arr[1], arr[2] });
                             }
                         }
                     }
@@ -301,20 +299,17 @@ namespace AtnActionTranslator_Windows
         private void loadRuleFile(String pathname)
         {
             dataGridView1.Rows.Clear();
-            String rulPath = pathname;
             try
             {
-                using (StreamReader sr = new StreamReader(rulPath))
+                using (StreamReader sr = new StreamReader(pathname))
                 {
                     while (sr.Peek() >= 0)
                     {
                         String line = sr.ReadLine();
-                        bool b;
                         String[] arr = line.Split(';');
                         if (arr.Length >= 3 && !"".Equals(arr[0]) && !"".Equals(arr[1]) && !"".Equals(arr[2]))
                         {
-                            b = convertToBoolean(arr[0]);
-                            dataGridView1.Rows.Add(new Object[] { b, arr[1], arr[2] });
+                            dataGridView1.Rows.Add(new Object[] { convertToBoolean(arr[0]), arr[1], arr[2] });
                         }
                     }
                 }
@@ -438,7 +433,7 @@ namespace AtnActionTranslator_Windows
             resources.ApplyResources(this.insertRowButton, "insertRowButton");
             this.insertRowButton.Name = "insertRowButton";
             this.insertRowButton.UseVisualStyleBackColor = true;
-            this.insertRowButton.Click += new EventHandler(this.button1_Click);
+            this.insertRowButton.Click += new EventHandler(this.insertRowButton_Click);
             // 
             // deleteRowButton
             // 
